@@ -1,0 +1,67 @@
+using System;
+
+namespace urputil
+{
+	public class Urpoly : IDisposable
+	{
+		private int precision;
+		private unsafe prf.PrfPolynomial* prfpoly;
+		private unsafe std.FactorData* p;
+		private unsafe std.FactorData* pred;
+		private unsafe std.FactorData* root;
+		private unsafe mprf.MultiPrecisionPolynomial* mprfpoly;
+		private unsafe std.EvaluationData* mp;
+		private unsafe std.EvaluationData* mpred;
+		private unsafe std.EvaluationData* mroot;
+
+		void Checkpoint()
+		{
+		}
+		unsafe void ReleaseResources()
+		{
+			Module1.ty(p);
+			p = null;
+			Module1.ty(pred);
+			pred = null;
+			Module1.ty(root);
+			root = null;
+			// The multi-precision pointers reach tg and ti only when non-null, and every pointer
+			// is cleared once passed on, so a repeated call never gives them the same pointer
+			// twice.
+			std.EvaluationData* t;
+			mprf.MultiPrecisionPolynomial* m;
+			t = mp;
+			if (t != null) Module1.tg(t, 3);
+			mp = null;
+			t = mpred;
+			if (t != null) Module1.tg(t, 3);
+			mpred = null;
+			t = mroot;
+			if (t != null) Module1.tg(t, 3);
+			mroot = null;
+			m = mprfpoly;
+			if (m != null) Module1.ti(m, 1);
+			Module1.delete(prfpoly);
+			prfpoly = null;
+			mprfpoly = null;
+			Checkpoint();
+		}
+		public int MaxDegree()
+		{
+			return 2000;
+		}
+		protected virtual void Dispose(bool disposing)
+		{
+			// Native memory is freed only when disposing is true.
+			if (disposing)
+				ReleaseResources();
+			else
+				Checkpoint();
+		}
+		public void Dispose()
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+	}
+}
