@@ -36,7 +36,7 @@ namespace CInst
 		/// </summary>
 		private void CustomInstaller_BeforeInstall(object sender, InstallEventArgs e)
 		{
-			RegistryKey rk, rk1;
+			RegistryKey rk, rk1 = null;
 			string regPath_current;
 			string regPath_current6432;
 			string regPath_10;
@@ -249,6 +249,15 @@ namespace CInst
 						err = true;
 					}
 				}
+			}
+			// Only the key that ended the chain is open; the earlier probes returned null.
+			if (rk != null)
+			{
+				rk.Close();
+			}
+			if (rk1 != null)
+			{
+				rk1.Close();
 			}
 			// Still true only when none of the listed paths exist.
 			if (err == true)
