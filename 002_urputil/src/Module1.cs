@@ -48,7 +48,7 @@ namespace urputil
 		/// <summary>
 		/// Frees a factor block.
 		/// </summary>
-		public static void ty(std.FactorData* data)
+		public static void DeleteFactorData(std.FactorData* data)
 		{
 			Marshal.FreeHGlobal((IntPtr)data);
 		}
@@ -56,7 +56,7 @@ namespace urputil
 		/// <summary>
 		/// Frees an evaluation block; flags 3 means destroy and free.
 		/// </summary>
-		public static void tg(std.EvaluationData* data, int flags)
+		public static void DeleteEvaluationData(std.EvaluationData* data, int flags)
 		{
 			Marshal.FreeHGlobal((IntPtr)data);
 		}
@@ -64,7 +64,7 @@ namespace urputil
 		/// <summary>
 		/// Frees a multi-precision polynomial; flags 1 means destroy and free.
 		/// </summary>
-		public static void ti(mprf.MultiPrecisionPolynomial* poly, int flags)
+		public static void DeleteMultiPrecisionPolynomial(mprf.MultiPrecisionPolynomial* poly, int flags)
 		{
 			Marshal.FreeHGlobal((IntPtr)poly);
 		}

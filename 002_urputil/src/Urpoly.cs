@@ -19,28 +19,28 @@ namespace urputil
 		}
 		unsafe void ReleaseResources()
 		{
-			Module1.ty(p);
+			Module1.DeleteFactorData(p);
 			p = null;
-			Module1.ty(pred);
+			Module1.DeleteFactorData(pred);
 			pred = null;
-			Module1.ty(root);
+			Module1.DeleteFactorData(root);
 			root = null;
-			// The multi-precision pointers reach tg and ti only when non-null, and every pointer
-			// is cleared once passed on, so a repeated call never gives them the same pointer
-			// twice.
+			// The multi-precision pointers reach DeleteEvaluationData and
+			// DeleteMultiPrecisionPolynomial only when non-null, and every pointer is cleared
+			// once passed on, so a repeated call never gives them the same pointer twice.
 			std.EvaluationData* t;
 			mprf.MultiPrecisionPolynomial* m;
 			t = mp;
-			if (t != null) Module1.tg(t, 3);
+			if (t != null) Module1.DeleteEvaluationData(t, 3);
 			mp = null;
 			t = mpred;
-			if (t != null) Module1.tg(t, 3);
+			if (t != null) Module1.DeleteEvaluationData(t, 3);
 			mpred = null;
 			t = mroot;
-			if (t != null) Module1.tg(t, 3);
+			if (t != null) Module1.DeleteEvaluationData(t, 3);
 			mroot = null;
 			m = mprfpoly;
-			if (m != null) Module1.ti(m, 1);
+			if (m != null) Module1.DeleteMultiPrecisionPolynomial(m, 1);
 			Module1.delete(prfpoly);
 			prfpoly = null;
 			mprfpoly = null;
