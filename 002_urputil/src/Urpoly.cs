@@ -28,19 +28,13 @@ namespace urputil
 			// The multi-precision pointers reach DeleteEvaluationData and
 			// DeleteMultiPrecisionPolynomial only when non-null, and every pointer is cleared
 			// once passed on, so a repeated call never gives them the same pointer twice.
-			std.EvaluationData* t;
-			mprf.MultiPrecisionPolynomial* m;
-			t = mp;
-			if (t != null) Module1.DeleteEvaluationData(t, 3);
+			if (mp != null) Module1.DeleteEvaluationData(mp, 3);
 			mp = null;
-			t = mpred;
-			if (t != null) Module1.DeleteEvaluationData(t, 3);
+			if (mpred != null) Module1.DeleteEvaluationData(mpred, 3);
 			mpred = null;
-			t = mroot;
-			if (t != null) Module1.DeleteEvaluationData(t, 3);
+			if (mroot != null) Module1.DeleteEvaluationData(mroot, 3);
 			mroot = null;
-			m = mprfpoly;
-			if (m != null) Module1.DeleteMultiPrecisionPolynomial(m, 1);
+			if (mprfpoly != null) Module1.DeleteMultiPrecisionPolynomial(mprfpoly, 1);
 			Module1.delete(prfpoly);
 			prfpoly = null;
 			mprfpoly = null;
